@@ -1,6 +1,15 @@
 using UnityEngine;
 using System.Collections;
 
+public enum EnemyAIState
+{
+    Bos,
+    ArkadanTakipEdiyor,
+    ArkadanTakipEdiliyor,
+    KafaKafayaGeliyor,
+    DikAciIleGeliyor
+}
+
 public class EnemyDebugger : MonoBehaviour
 {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 using System.Collections.Generic;
 
 
@@ -349,7 +348,7 @@ public class GUImanager : MonoBehaviour
                 top10UserNames.text += info.username + "\n";
 
             if (info.isPlayer)
-                playerOrderText.text = "You ranked: " + i;
+                playerOrderText.text = "You ranked: " + (i + 1);
         }
         rushModeEndPanel.SetActive(true);
     }

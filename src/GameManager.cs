@@ -3,6 +3,19 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum GameState
+{
+    MainMenu,
+    InGame,
+    WaitingForRespawn
+}
+
+public enum GameMode
+{
+    Standart,
+    Time
+}
+
 /// <summary>
 /// Scene controller: spawns rivals and splitters, runs the per-frame collision, death and respawn
 /// passes, and drives the timed and classic rounds and the daily mission check.

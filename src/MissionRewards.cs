@@ -5,7 +5,12 @@ public enum RewardTypes
 {
     AddCoin,
     RemoveAds,
-    AddStar
+    AddStar,
+    Gold,
+    HourlyMass,
+    HourlyXp,
+    DailyMass,
+    DailyXp
 }
 [CreateAssetMenu(menuName = "MissionRewards")]
 public class MissionRewards : ScriptableObject {

@@ -126,3 +126,26 @@ public class NotificationController : MonoBehaviour
         }
     }
 }
+
+/// <summary>
+/// The data of one local notification as ScheduleLocalNotification hands it to Android; Time is in
+/// seconds from now.
+/// </summary>
+public class AndroidNotificationBuilder
+{
+    public int Id;
+    public string Title;
+    public string Message;
+    public int Time;
+    public string Icon = "app_icon";
+    public bool Vibration = true;
+    public bool ShowIfAppForeground = true;
+
+    public AndroidNotificationBuilder(int id, string title, string message, int time)
+    {
+        Id = id;
+        Title = title;
+        Message = message;
+        Time = time;
+    }
+}

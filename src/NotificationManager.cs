@@ -10,10 +10,12 @@ public class NotificationManager : MonoBehaviour {
 	
     public void YesForHourlyPermission()
     {
+        Items.NotificationPermitionAskedForHour = true;
     }
 
     public void YesForDailyPermission()
     {
+        Items.NotificationPermitionAskedForDay = true;
     }
 
     public void NoForDailyPermission()

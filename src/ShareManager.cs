@@ -6,7 +6,6 @@ using UnityEngine;
 using SA.iOS.Social;
 using SA.Common.Pattern;
 using UnityEngine.UI;
-using SA.Android.App;
 
 
 public class ShareManager : MonoBehaviour

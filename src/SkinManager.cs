@@ -76,7 +76,7 @@ public class SkinManager : MonoBehaviour
             go.transform.SetParent(prSkinGrid.transform);
             go.transform.localScale = Vector3.one;
             prSkinGrid.sizeDelta = prSkinGrid.sizeDelta + new Vector2(475f, 0);
-            go.GetComponent<SkingGridItem>().Fill((i + 1), prSkinSprites[i], premiumSkins[i].Split(new char[] { '_' })[0], "" + ((i + 1) * 5), int.Parse(premiumSkins[i].Split(new char[] { '_' })[1]), SkinType.Premium);
+            go.GetComponent<SkingGridItem>().Fill((i + 1), prSkinSprites[i], premiumSkins[i].Split(new char[] { '_' })[0], "" + ((i + 1) * 5), int.Parse(premiumSkins[i].Split(new char[] { '_' })[1]), SkinType.Primative);
             prSkinItems.Add(go.GetComponent<SkingGridItem>());
         }
 

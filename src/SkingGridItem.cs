@@ -1,6 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum SkinType
+{
+    Veteran,
+    Primative
+}
+
 /// <summary>
 /// One card in the skins grid; shows exactly one of use, cancel, buy or locked depending on unlock
 /// and selection state.

@@ -1,5 +1,11 @@
 using UnityEngine;
 
+public enum SplitterType
+{
+    splitter4,
+    splitter8
+}
+
 /// <summary>
 /// Plain data holder, not a MonoBehaviour; scale starts at 4.
 /// </summary>

@@ -12,6 +12,7 @@ public class TimeManager : MonoBehaviour
     public static event OnTimeSet onTimeSet;
 
     public static TimeManager instance;
+    public string serverUrl = "http://timeserver.example/time.php";
     private DateTime clock;
     private float secondSinceOpen;
     private bool isStarted;
@@ -65,7 +66,7 @@ public class TimeManager : MonoBehaviour
     }
     private IEnumerator _GetServerDate(Action<DateTime> callback)
     {
-        WWW www = new WWW(Uri.EscapeUriString("http://timeserver.example/time.php"));
+        WWW www = new WWW(Uri.EscapeUriString(serverUrl));
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
