@@ -70,8 +70,8 @@ public class XpManager : MonoBehaviour
 	}
 
     /// <summary>
-    /// Example: 40 s, 100 eaten, 0 ejected, 1 kill: 24 + 15 + 0 + 20 = 59, doubled to 118. isDouble
-    /// is not read here.
+    /// Example: 40 s, 100 eaten, 0 ejected, 1 kill: 24 + 15 + 0 + 20 = 59, doubled to 118 when
+    /// isDouble.
     /// </summary>
     public void CalculateXPtoAdd(bool isDouble = false)
     {
@@ -87,7 +87,8 @@ public class XpManager : MonoBehaviour
         earnedXP += (int)(_eatableCount * (finishVal < 10 ? 0 : finishVal < 30 ? 0.1f : finishVal < 60 ? 0.15f : 0.2f));
         earnedXP += (int)(_ejectedEatableCount * (finishVal < 10 ? 0 : finishVal < 30 ? 0.02f : finishVal < 60 ? 0.04f : 0.08f));
         earnedXP += _killCount * 20;
-        earnedXP *= 2;
+        if (isDouble)
+            earnedXP *= 2;
 
         Items.currentInterXp += earnedXP;
         CalculateXPlevel();
