@@ -35,7 +35,7 @@ public class NotificationManager : MonoBehaviour {
 
     public void CancelAllNotification()
     {
-        if (!Items.NotificationPermitionAskedForHour)
+        if (!Items.NotificationPermitionAskedForHour && !Items.NotificationPermitionAskedForDay)
             return;
         NotificationController.instance.CancelAllNotifications();
     }
