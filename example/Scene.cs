@@ -18,10 +18,8 @@ public static class Scene
     {
         Engine.Reset();
         ResetStatics();
-        UnityEngine.Purchasing.UnityPurchasing.Reset();
         Heyzap.HZIncentivizedAd.Reset();
-        iCloudManager.Reset();
-        MobileNativeRateUs.Reset();
+        iCloudManager.Relaunch();
         Application.persistentDataPath = saveFolder;
         canvas = new GameObject("Canvas").transform;
         Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
@@ -168,15 +166,20 @@ public static class Scene
         return go;
     }
 
-    /// <summary>A new scene starts with the statics a fresh launch has: no instances, no listeners.</summary>
+    static Dictionary<FieldInfo, object> freshStatics;
+
+    /// <summary>A new scene starts with the statics a fresh launch has: the first scene's are kept and put back.</summary>
     static void ResetStatics()
     {
+        if (freshStatics != null)
+        {
+            foreach (var pair in freshStatics) pair.Key.SetValue(null, pair.Value);
+            return;
+        }
+        freshStatics = new Dictionary<FieldInfo, object>();
         foreach (Type t in typeof(GameManager).Assembly.GetTypes())
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition
-                    && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsInterface))
-                    f.SetValue(null, null);
-        MoveJoystick.isDown = false;
-        MoveJoystick.direction = Vector2.zero;
+                if (!f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition)
+                    freshStatics[f] = f.GetValue(null);
     }
 }

@@ -8,6 +8,7 @@
 //   iCloudManager.signedIn = false                      init() reports not signed in
 //   iCloudManager.ChangeFromOtherDevice(key, value)     another device writes a key
 //   iCloudManager.GetStored(key)                        the stored value, null when none
+//   iCloudManager.Relaunch()                            a new launch: no handlers; data and sign-in stay
 //   iCloudManager.Reset()                               empty store, no handlers, signed in
 //   MobileNativeRateUs.answer = MNDialogResult.RATED    button the dialog answers (REMIND by default)
 //   MobileNativeRateUs.Reset()                          back to REMIND
@@ -129,13 +130,20 @@ public class iCloudManager
         return value;
     }
 
-    public static void Reset()
+    /// <summary>A new launch: the app's listeners go; the cloud's data and the sign-in stay.</summary>
+    public static void Relaunch()
     {
-        instance = null;
-        signedIn = true;
         OnCloudInitAction = null;
         OnCloudDataReceivedAction = null;
         OnStoreDidChangeExternally = null;
+    }
+
+    /// <summary>A new device: no listeners, no data, signed in.</summary>
+    public static void Reset()
+    {
+        Relaunch();
+        instance = null;
+        signedIn = true;
     }
 }
 

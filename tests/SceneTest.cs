@@ -18,6 +18,9 @@ public abstract class SceneTest : IDisposable
     protected SceneTest()
     {
         Application.logMessageReceived = (message, stackTrace, type) => logs.Add(message);
+        UnityEngine.Purchasing.UnityPurchasing.Reset();
+        iCloudManager.Reset();
+        MobileNativeRateUs.Reset();
         Build();
     }
 
