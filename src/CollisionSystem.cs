@@ -233,7 +233,9 @@ public class CollisionSystem : MonoBehaviour
 
             List<int> splitIndex = new List<int>();
 
-            for (int i = 0; i < p.bodyParts.Count; i++)
+            // Count is captured so the pieces a split adds are not split again in this pass.
+            int count = p.bodyParts.Count;
+            for (int i = 0; i < count; i++)
             {
                 BodyPart part = p.bodyParts[i];
 
