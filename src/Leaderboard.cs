@@ -68,6 +68,8 @@ public class LeaderboardManager : MonoBehaviour {
                 }
             }
             playerList.Sort();
+            // The rank counts beyond the 9 lines shown.
+            playerRank = playerList.FindIndex(p => p.isPlayer) + 1;
             for (int i = 0; i < 9; i++)
             {
                     if (playerList[i].isPlayer)
