@@ -37,7 +37,7 @@ public static class Scene
         gm.splitter8prefab = Prefab("splitter8", new Color(0.1f, 0.5f, 0.1f), false);
 
         var skins = game.GetComponent<SkinManager>();
-        skins.defaultSkinColor = Color.white;
+        skins.defaultSkinColor = skins.selectedSkinColor = Color.white;
         skins.defaultSkinPrefab = Prefab("default", Color.white, true);
         skins.skinGridItem = SkinCard();
         skins.xpSkinSprites = new List<Sprite>(); skins.xpSkinPrefabs = new List<GameObject>(); skins.xpSkinColors = new List<Color>();
