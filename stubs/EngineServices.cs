@@ -30,7 +30,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
 
         static void Write(object message, LogType type)
@@ -174,10 +173,7 @@ namespace UnityEngine
     }
 
     public class Collider2D : Behaviour { }
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-    }
+    public class CircleCollider2D : Collider2D { }
 
     public static class Physics2D
     {
@@ -187,8 +183,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Animation : Behaviour
@@ -204,7 +199,7 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     /// <summary>Nothing is rendered: the pixels stay black.</summary>
     public class Texture2D : Object
