@@ -48,7 +48,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -57,13 +57,11 @@ namespace UnityEngine.Purchasing
     {
         public readonly string id;
         public readonly string storeSpecificId; // one store here: the same as id
-        public readonly ProductType type;
 
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
             storeSpecificId = id;
-            this.type = type;
         }
     }
 

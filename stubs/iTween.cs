@@ -19,7 +19,7 @@ public static class iTween
     private static void Begin<T>(GameObject target, Vector3 to, float time) where T : Tween
     {
         T tween = target.GetComponent<T>();
-        if (tween == null || tween.done) tween = target.AddComponent<T>();
+        if (tween == null) tween = target.AddComponent<T>();
         tween.from = tween.Value;
         tween.to = to;
         tween.time = time;
@@ -32,18 +32,15 @@ public static class iTween
         internal Vector3 to;
         internal float time;
         internal float elapsed;
-        internal bool done;
 
         internal abstract Vector3 Value { get; set; }
 
         private void Update()
         {
-            if (done) return;
             elapsed += Time.deltaTime;
             if (elapsed >= time)
             {
                 Value = to;
-                done = true;
                 Destroy(this);
                 return;
             }
