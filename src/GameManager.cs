@@ -552,9 +552,12 @@ public class GameManager : MonoBehaviour
             guiManager.SetMenuUI(true, false);
             guiManager.statisticsPopUp.SetActive(false);
             allPlayers.Remove(myPlayer);
-            // The last part kept alive for respawn in timed mode is destroyed only here, once the
-            // round is over.
-            Destroy(myPlayer.bodyParts[0].transform.gameObject);
+            // The player's parts, with the last one kept alive for respawn in timed mode, are
+            // destroyed only here, once the round is over.
+            foreach (BodyPart bp in myPlayer.bodyParts)
+            {
+                Destroy(bp.transform.gameObject);
+            }
             if (missionController.currentMissionType == MissionTypes.LeaderboardOnFinish 
                 && leaderboardManager.playerRank <= missionController.missionTargetValue) {
                 dailyMission = null;

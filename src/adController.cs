@@ -24,6 +24,7 @@ public class adController : MonoBehaviour
     public bool timeCheckForIncentivized = true;
 
     private Action adSuccess;
+    private Action adFailed;
 
     [HideInInspector]
     public bool showAds = true;
@@ -61,6 +62,10 @@ public class adController : MonoBehaviour
             if (adState.Equals("incentivized_result_complete"))
             {
                 onIncentivizedAdSuccess();
+            }
+            if (adState.Equals("incentivized_result_incomplete"))
+            {
+                onIncentivizedAdFailed();
             }
             if (adState.Equals("available"))
             {
@@ -138,6 +143,10 @@ public class adController : MonoBehaviour
         {
             HZIncentivizedAd.Show();
         }
+        else
+        {
+            onIncentivizedAdFailed();
+        }
 
     }
     #endregion
@@ -147,6 +156,7 @@ public class adController : MonoBehaviour
     {
 		watchVideoPanel.SetActive (false);
         timeCheckStart(afterIncentivizedDelay);
+        adFailed = null;
         // Doubles on each success; no shown code reads it.
         afterIncentivizedDelayForIncentivized *= 2;
         // Cleared after running so one video grants its reward once.
@@ -165,6 +175,19 @@ public class adController : MonoBehaviour
         }
     }
     #endregion
+
+    /// <summary>
+    /// A video that could not be shown or was closed early grants nothing, but what waits on it
+    /// still runs.
+    /// </summary>
+    void onIncentivizedAdFailed()
+    {
+        if (adFailed != null)
+        {
+            adFailed();
+            adFailed = null;
+        }
+    }
 
     public void FreeVideoButtonClick() {
 		// ShowVideo stays 0 until the player accepts from the button, so the prompt panel shows
@@ -248,9 +271,10 @@ public class adController : MonoBehaviour
 	}
 
 	public void ShowIncentivizedAdForDoubleMassOnStart(){
-		// The boost timer closes before the video, and the match starts only in the reward, so a
-		// failed video leaves it unstarted.
+		// The boost timer closes before the video; the match starts in the reward, or without the
+		// boost when the video fails.
 		GameManager.instance.CloseClassicModeBoostTimer ();
+		adFailed = GameManager.instance.StartGame;
 		adSuccess = () => {
             Debug.Log("double mass ekle");
 			BoostControl.instance.SetMassOneShot (false);
@@ -263,6 +287,7 @@ public class adController : MonoBehaviour
 
 	public void ShowIncentivizedAdForDoubleExperienceOnStart(){
 		GameManager.instance.CloseClassicModeBoostTimer ();
+		adFailed = GameManager.instance.StartGame;
 		adSuccess = () => {
             Debug.Log("double experience ekle");
 			BoostControl.instance.SetXpOneShot (false);

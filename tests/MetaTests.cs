@@ -108,6 +108,10 @@ public class MetaTests : SceneTest
         Assert.Equal("active", Show("GUImanager.popUpWatchFreeVideo"));
         Run("call GUImanager.EndOfRewardedVideo");
         Assert.Equal("75 active", Shows("GUImanager.cointCountPlayerHasText", "GUImanager.popUpAfterFreeVideo"));
+        // No video left: picking the boost on start still starts the round, without the boost.
+        Run("call adController.ShowIncentivizedAdForDoubleExperienceOnStart");
+        Assert.Equal(GameState.InGame, Game.gameState);
+        Assert.False(Game.myPlayer.isDoubleXP);
 
         Build();
         Run("call adController.ShowIncentivizedAdForDoubleExperience");

@@ -146,8 +146,16 @@ public class RoundTests : SceneTest
         {
             if (Game.gameState == GameState.WaitingForRespawn) Run("call GameManager.RespawnOnTimeMode");
             Run("wait 1");
+            if (Show("GameManager.remainingTime").StartsWith("1.") && Game.gameState == GameState.InGame)
+            {
+                // Split just before the end: every part is gone with the round.
+                Me.SetMoreMass(50);
+                Run("key E");
+            }
         }
         Assert.Equal(GameState.MainMenu, Game.gameState);
+        Assert.True(Me.bodyParts.Count > 1);
+        Assert.All(Me.bodyParts, part => Assert.True(part.transform == null));
         Assert.Equal("0:00", Show("GUImanager.timeText"));
         Assert.Equal("active", Show("GUImanager.rushModeEndPanel"));
         string[] top = Show("GUImanager.top10UserNames").TrimEnd('\n').Split('\n');
