@@ -71,6 +71,10 @@ public class EnemyController : Player
         for (int i = 0; i < GameManager.instance.allPlayers.Count; i++)
         {
             Player player = GameManager.instance.allPlayers[i];
+            if (player == this)
+            {
+                continue;
+            }
 
             for (int k = 0; k < player.bodyParts.Count; k++)
             {
@@ -81,8 +85,7 @@ public class EnemyController : Player
                 // gozetleme mesafesindeyse listeye ekle
                 if (dx * dx + dy * dy <= noticeDistance * noticeDistance)
                 {
-                    // closeParts can include the enemy's own parts as well as those of every other
-                    // player.
+                    // closeParts holds the parts of every other player, never the enemy's own.
                     closeParts.Add(part);
                 }
 

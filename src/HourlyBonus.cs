@@ -27,6 +27,10 @@ public class HourlyBonus : MonoBehaviour {
         TimeManager.onTimeSet += TimeManager_onTimeSet;
     }
 
+    private void OnDestroy() {
+        TimeManager.onTimeSet -= TimeManager_onTimeSet;
+    }
+
     void TimeManager_onTimeSet(System.DateTime time) {
         CheckBonusAvailable();
     }

@@ -132,6 +132,11 @@ public class MissionControl : MonoBehaviour
         TimeManager.onTimeSet += TimeManager_onTimeSet;
     }
 
+    private void OnDestroy()
+    {
+        TimeManager.onTimeSet -= TimeManager_onTimeSet;
+    }
+
     private void TimeManager_onTimeSet(DateTime time)
     {
         CheckMission();

@@ -13,6 +13,7 @@ public class Missions : ScriptableObject
     public void SetCurrentMissionIndex(int index)
     {
         currentMissionIndex = index;
+        PlayerPrefs.SetInt("currentMissionIndex", index);
     }
 
     public int GetCurrentMissionIndex()
@@ -32,7 +33,8 @@ public class Missions : ScriptableObject
         int index = GetCurrentMissionIndex();
         if (index >= missions.Count)
         {
-            index = UnityEngine.Random.Range(0, missions.Count);
+            // Seeded by the index, so the pick stays the same for the whole day.
+            index = new System.Random(index).Next(missions.Count);
             return missions[index];
         }
         return missions[index];

@@ -319,7 +319,7 @@ public class Player
         {
             var go = Object.Instantiate(GameManager.instance.skinManager.selectedSkinPrefab);
             BodyPart newBP = new BodyPart(go.transform, parentBP.position, newMass - parentBP.mass * Random.Range(0.01f, 0.05f), this);
-            Vector3 nBP_Dir = new Vector3(parentBP.direction.x * Random.Range(-90f, 10f), parentBP.direction.x * Random.Range(-90f, 10f));
+            Vector3 nBP_Dir = new Vector3(parentBP.direction.x * Random.Range(-90f, 10f), parentBP.direction.y * Random.Range(-90f, 10f));
             newBP.direction = nBP_Dir.normalized;
             newBP.bodyCollider.enabled = false;
             GameManager.instance.SetBodyPartCollider(newBP, true, 1f);

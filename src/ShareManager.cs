@@ -87,6 +87,7 @@ public class ShareManager : MonoBehaviour
 
         //Encode it as a PNG
         byte[] dataToSave = screenTexture.EncodeToPNG();
+        Destroy(screenTexture);
 
         //Save it to a file
         string destination = Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
@@ -106,7 +107,7 @@ public class ShareManager : MonoBehaviour
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
             //Add a default message
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), isRushModeEnd ? "My good rank at Rush Mode of 'alisio'" : "I have higher XP on 'alisio'");
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
             //Open the native activity for using Android Sharing
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");

@@ -89,6 +89,7 @@ public class TimeManager : MonoBehaviour
                 if (callback != null) callback(DateTime.MinValue);
             }
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -320,12 +320,12 @@ public class iCloudUse : BaseIOSFeaturePreview {
 
 
     /// <summary>
-    /// Unsubscribes so events do not reach a destroyed object; the external change handler stays
-    /// subscribed.
+    /// Unsubscribes so events do not reach a destroyed object.
     /// </summary>
     void OnDestroy() {
 		iCloudManager.OnCloudInitAction -= OnCloundInitAction;
 		iCloudManager.OnCloudDataReceivedAction -= OnCloudDataReceivedAction;
+		iCloudManager.OnStoreDidChangeExternally -= HandleOnStoreDidChangeExternally;
 	}
 
 

@@ -119,12 +119,13 @@ namespace UnityEngine
     }
 
     /// <summary>A blocking HTTP GET with a short timeout; done as soon as it is made.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(3) };
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
         public bool isDone { get { return true; } }
+        public void Dispose() { }
 
         public WWW(string url)
         {
