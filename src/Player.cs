@@ -192,7 +192,7 @@ public class Player
                         GameManager.instance.xpManager.AddEatableMass();
                     }
 
-                    AddMass(bp, IsPlayer() ? other.mass : other.mass);
+                    AddMass(bp, other.mass);
                     other.Reset();
                     // Removing while iterating forward needs the i-- so the element shifted into
                     // slot i is not skipped.
@@ -241,12 +241,12 @@ public class Player
     }
 
     /// <summary>
-    /// The i--, i++ pair leaves i at 1, so every pass takes whichever part is now second until only
-    /// bodyParts[0] remains, holding the summed mass.
+    /// i stays at 1, so every pass takes whichever part is now second until only bodyParts[0]
+    /// remains, holding the summed mass.
     /// </summary>
     public void MergeBody()
     {
-        for (int i = 1; i < bodyParts.Count; i--, i++)
+        for (int i = 1; i < bodyParts.Count;)
         {
             Object.Destroy(bodyParts[i].transform.gameObject);
             bodyParts[0].mass += bodyParts[i].mass;
@@ -309,7 +309,7 @@ public class Player
         for (; count * defaultStartMass > bp.mass; count--)
         { }
 
-        float newMass = bp.mass / (count);
+        float newMass = bp.mass / count;
         BodyPart parentBP = bp;
         parentBP.mass = newMass;
         parentBP.mergeTime = mergeTime;
