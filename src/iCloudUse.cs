@@ -39,15 +39,15 @@ public class iCloudUse : BaseIOSFeaturePreview {
     /// </summary>
     void HandleOnStoreDidChangeExternally(List<iCloudData> changedData)
     {
-        foreach (iCloudData data2 in changedData)
+        foreach (iCloudData data in changedData)
         {
-            if(!data2.IsEmpty && data2.key == premiumSkins01Key)
+            if(!data.IsEmpty && data.key == premiumSkins01Key)
             {
-                if(data2.stringValue != Items.unlockedPrimativeSkins)
+                if(data.stringValue != Items.unlockedPrimativeSkins)
                 {
                     // The longer string wins: a local string with more unlocks is written back
                     // instead of being overwritten.
-                    if(Items.unlockedPrimativeSkins.Length > data2.stringValue.Length)
+                    if(Items.unlockedPrimativeSkins.Length > data.stringValue.Length)
                     {
                         iCloudManager.Instance.setString(premiumSkins01Key, Items.unlockedPrimativeSkins);
                     }
@@ -56,9 +56,9 @@ public class iCloudUse : BaseIOSFeaturePreview {
                         // Remote data is accepted only if it starts with "0_"; otherwise local
                         // data overwrites it. Remote strings under two characters make Substring
                         // throw.
-                        if((data2.stringValue.Substring(0,2)).ToString() == "0_")
+                        if(data.stringValue.Substring(0, 2) == "0_")
                         {
-                            Items.unlockedPrimativeSkins = data2.stringValue;
+                            Items.unlockedPrimativeSkins = data.stringValue;
 
 
                             for (int i = 0; i < GameManager.instance.skinManager.prSkinItems.Count; i++)
@@ -76,20 +76,20 @@ public class iCloudUse : BaseIOSFeaturePreview {
                     }
                 }
             }
-			if (!data2.IsEmpty && data2.key == veterabSkins01Key)
+			if (!data.IsEmpty && data.key == veterabSkins01Key)
 			{
-				if(data2.stringValue != Items.unlockedExperienceSkins)
+				if(data.stringValue != Items.unlockedExperienceSkins)
 				{
-					if (Items.unlockedExperienceSkins.Length > data2.stringValue.Length)
+					if (Items.unlockedExperienceSkins.Length > data.stringValue.Length)
 					{
 						iCloudManager.Instance.setString(veterabSkins01Key, Items.unlockedExperienceSkins);
 					}
 					else
 					{
-						if ((data2.stringValue.Substring(0, 2)).ToString() == "0_")
+						if (data.stringValue.Substring(0, 2) == "0_")
 						{
 
-                            Items.unlockedExperienceSkins = data2.stringValue;
+                            Items.unlockedExperienceSkins = data.stringValue;
 							for (int i = 0; i < GameManager.instance.skinManager.xpSkinItems.Count; i++)
 							{
 								GameManager.instance.skinManager.xpSkinItems[i].CheckAfterIcloud();
@@ -103,16 +103,16 @@ public class iCloudUse : BaseIOSFeaturePreview {
 				}
 			}
 
-            if (!data2.IsEmpty && data2.key == noAdsKey)
+            if (!data.IsEmpty && data.key == noAdsKey)
             {
 
                 // No-ads only goes on: remote "1" enables it, remote "0" while local is on is
                 // rewritten to "1".
-                if(data2.stringValue == "1" && !Items.IsNoAds)
+                if(data.stringValue == "1" && !Items.IsNoAds)
                 {
                     Items.IsNoAds = true;
                 }
-                else if (data2.stringValue == "0" && Items.IsNoAds)
+                else if (data.stringValue == "0" && Items.IsNoAds)
                 {
                     iCloudManager.Instance.setString(noAdsKey, "1");
                 }
@@ -244,7 +244,7 @@ public class iCloudUse : BaseIOSFeaturePreview {
                     }
                     else
                     {
-                        if ((data.stringValue.Substring(0, 2)).ToString() == "0_")
+                        if (data.stringValue.Substring(0, 2) == "0_")
                         {
 
                             Items.unlockedPrimativeSkins = data.stringValue;
@@ -275,7 +275,7 @@ public class iCloudUse : BaseIOSFeaturePreview {
 					}
 					else
 					{
-						if ((data.stringValue.Substring(0, 2)).ToString() == "0_")
+						if (data.stringValue.Substring(0, 2) == "0_")
 						{
 							
                             Items.unlockedExperienceSkins = data.stringValue;
