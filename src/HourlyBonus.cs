@@ -49,12 +49,10 @@ public class HourlyBonus : MonoBehaviour {
         if (!isConnected) { return; }
         remainingSecond -= Time.deltaTime;
 
-        var hourlyRemainingTimeTextOnPopUp = GameManager.instance.guiManager.hourlyRemainingTimeTextOnPopUp;
-        var hourlyRemainingTimeText = GameManager.instance.guiManager.hourlyRemainingTimeText;
-        var remainigTextText = SecondToText();
+        var remainingText = SecondToText();
 
-        hourlyRemainingTimeText.text = remainigTextText;
-        hourlyRemainingTimeTextOnPopUp.text = remainigTextText;
+        GameManager.instance.guiManager.hourlyRemainingTimeText.text = remainingText;
+        GameManager.instance.guiManager.hourlyRemainingTimeTextOnPopUp.text = remainingText;
 
         if (remainingSecond <= 0) {
             isAvailable = true;
@@ -77,8 +75,7 @@ public class HourlyBonus : MonoBehaviour {
         TimeManager.instance.GetServerDate((currentServerTime) => {
             // MinValue marks a failed server request, and nothing is saved then.
             if (currentServerTime != DateTime.MinValue) {
-                var nextTime = currentServerTime;
-                nextTime = nextTime.AddMinutes(60);
+                var nextTime = currentServerTime.AddMinutes(60);
                 // Stored as the next allowed time, 60 minutes after server now, and read back by
                 // CheckBonusAvailable with DateTime.TryParse.
                 Items.nextHourlyBonusDate = nextTime.ToString();
@@ -97,7 +94,6 @@ public class HourlyBonus : MonoBehaviour {
             isConnected = true;
             DateTime date;
             if (DateTime.TryParse(Items.nextHourlyBonusDate, out date)) {
-                ts = new TimeSpan();
                 ts = currentServerTime.Subtract(date);
                 // Negative means the stored time is still ahead, so the countdown is set from the
                 // gap.

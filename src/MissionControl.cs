@@ -273,8 +273,7 @@ public class MissionControl : MonoBehaviour
             else
             {
                 noConnection = false;
-                TimeSpan timeSpan;
-                timeSpan = currentServerTime.Subtract(lastDate);
+                TimeSpan timeSpan = currentServerTime.Subtract(lastDate);
                 if (lastDate == DateTime.MinValue)
                 {
                     lastDate = currentServerTime;

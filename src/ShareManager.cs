@@ -49,7 +49,7 @@ public class ShareManager : MonoBehaviour
         tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         tex.Apply();
 
-        SA.Common.Pattern.Singleton<IOSSocialManager>.Instance.ShareMedia(isRushModeEnd ? "My good rank at Rush Mode of 'alisio'" : "I have higher XP on 'alisio'", tex);
+        Singleton<IOSSocialManager>.Instance.ShareMedia(isRushModeEnd ? "My good rank at Rush Mode of 'alisio'" : "I have higher XP on 'alisio'", tex);
 
         if (isRushModeEnd)
             iconOnRushMode.SetActive(false);

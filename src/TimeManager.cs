@@ -78,7 +78,7 @@ public class TimeManager : MonoBehaviour
         {
             // Reaching the server clears offline even if the text then fails to parse.
             noConnection = false;
-            DateTime d = new DateTime();
+            DateTime d;
             if (DateTime.TryParse(www.text, out d))
             {
                 if (callback != null) callback(d);

@@ -164,6 +164,6 @@ public class XpManager : MonoBehaviour
         GameManager.instance.guiManager.nextXpLevelText.text = xpLevelLimits[Items.currentXpLevel].ToString();
         GameManager.instance.guiManager.currentXpLevelText.text = Items.currentXpLevel.ToString();
         // Casts before dividing so the fill is a fraction and not integer 0.
-        GameManager.instance.guiManager.currentInterXpProgresImage.fillAmount = (float)Items.currentInterXp / (float)xpLevelLimits[Items.currentXpLevel];
+        GameManager.instance.guiManager.currentInterXpProgresImage.fillAmount = (float)Items.currentInterXp / xpLevelLimits[Items.currentXpLevel];
     }
 }
